@@ -267,7 +267,7 @@ namespace M1KPTProgrammer
             if (dataLineCount == 0 && HeaderText != string.Empty) return string.Empty;
             if (ProgramStartAddress <= 0xffff) //16bit Address
             {
-                line = "S703" + ProgramStartAddress.ToString("X4");
+                line = "S903" + ProgramStartAddress.ToString("X4");
                 Checksum = (byte)(3 + getAddressChecksum(ProgramStartAddress, 2));
                 line += ((byte)~Checksum).ToString("X2");
             }
@@ -279,7 +279,7 @@ namespace M1KPTProgrammer
             }
             else //32bit Address
             {
-                line = "S905" + ProgramStartAddress.ToString("X8");
+                line = "S705" + ProgramStartAddress.ToString("X8");
                 Checksum = (byte)(5 + getAddressChecksum(ProgramStartAddress, 4));
                 line += ((byte)~Checksum).ToString("X2");
             }
