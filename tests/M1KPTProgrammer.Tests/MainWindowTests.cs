@@ -58,6 +58,7 @@ namespace M1KPTProgrammer.Tests
             finally
             {
                 Settings.Default.CommPort = StoredPort;
+                Settings.Default.Save();
             }
         }
 
