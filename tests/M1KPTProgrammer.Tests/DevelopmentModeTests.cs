@@ -47,6 +47,17 @@ namespace M1KPTProgrammer.Tests
                 Assert.False(Release.ApplicationChecksumDeveloperMode);
                 Assert.Equal(TestData.RegionChecksum(0x10000, ApplicationVersion).ToString("X4"), Screen.txtApplicationChecksum.Text);
                 Assert.False(Screen.btnGenerateOutputFiles.Visible);
+
+                // an image with only one of the two areas fills only that area's version boxes
+                string[] VersionBoxes = { Screen.txtVersionMSB.Text, Screen.txtVersionLSB.Text, Screen.txtVersionBuild.Text };
+                LoadScreen(Screen, TestData.WriteMot(TestData.Region(0, BootLoaderVersion, false)));
+                Assert.Equal(new[] { "1", "2", "3" }, new[] { Screen.txtBootLoaderVersionMaximumMSB.Text, Screen.txtBootLoaderVersionMaximumLSB.Text, Screen.txtBootLoaderVersionMaximumBuild.Text });
+                Assert.Equal(VersionBoxes, new[] { Screen.txtVersionMSB.Text, Screen.txtVersionLSB.Text, Screen.txtVersionBuild.Text });
+                Assert.True(Screen.btnGenerateOutputFiles.Visible);
+
+                Screen.txtVersionMSB.Text = "0";
+                LoadScreen(Screen, TestData.WriteMot(TestData.Region(0x10000, ApplicationVersion, false)));
+                Assert.Equal(new[] { "2", "5", "7" }, new[] { Screen.txtVersionMSB.Text, Screen.txtVersionLSB.Text, Screen.txtVersionBuild.Text });
             }
         }
 

@@ -531,12 +531,18 @@ namespace M1KPTProgrammer
 
         private void UpdateVersionsDisplay(clsM1KeypadMotFile M1KeypadMotFile)
         {
-            txtVersionMSB.Text = M1KeypadMotFile.ApplicationVersion.VersionMSB.ToString();
-            txtVersionLSB.Text = M1KeypadMotFile.ApplicationVersion.VersionLSB.ToString();
-            txtVersionBuild.Text = M1KeypadMotFile.ApplicationVersion.VersionBuild.ToString();
-            txtBootLoaderVersionMaximumMSB.Text = M1KeypadMotFile.BootLoaderVersion.VersionMSB.ToString();
-            txtBootLoaderVersionMaximumLSB.Text = M1KeypadMotFile.BootLoaderVersion.VersionLSB.ToString();
-            txtBootLoaderVersionMaximumBuild.Text = M1KeypadMotFile.BootLoaderVersion.VersionBuild.ToString();
+            if (M1KeypadMotFile.ApplicationPresent)
+            {
+                txtVersionMSB.Text = M1KeypadMotFile.ApplicationVersion.VersionMSB.ToString();
+                txtVersionLSB.Text = M1KeypadMotFile.ApplicationVersion.VersionLSB.ToString();
+                txtVersionBuild.Text = M1KeypadMotFile.ApplicationVersion.VersionBuild.ToString();
+            }
+            if (M1KeypadMotFile.BootLoaderPresent)
+            {
+                txtBootLoaderVersionMaximumMSB.Text = M1KeypadMotFile.BootLoaderVersion.VersionMSB.ToString();
+                txtBootLoaderVersionMaximumLSB.Text = M1KeypadMotFile.BootLoaderVersion.VersionLSB.ToString();
+                txtBootLoaderVersionMaximumBuild.Text = M1KeypadMotFile.BootLoaderVersion.VersionBuild.ToString();
+            }
         }
 
         private void ClearData()
