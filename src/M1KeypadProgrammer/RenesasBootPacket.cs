@@ -234,14 +234,16 @@ namespace M1KPTProgrammer
 
         private bool checkErrorResponse()
         {
-            //0x80, 0x90, 0xBF, 0xC0
+            //0x80, 0x90, 0x91, 0xBF, 0xC0, 0xD0
             PacketCommandResponses ReceiveCommand = (PacketCommandResponses)ReceivedData[(int)PacketPositions.Command];
             switch (ReceiveCommand)
 	        {
                 case PacketCommandResponses.CommandError:
                 case PacketCommandResponses.DeviceSelectionError:
+                case PacketCommandResponses.ClockModeSelectionError:
                 case PacketCommandResponses.NewBitRateSelectionError:
                 case PacketCommandResponses.TransitionToProgrammingErasingStateError:
+                case PacketCommandResponses.Programming128ByteError:
                     return true;
                 default:
                     return false;

@@ -1,5 +1,7 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Text;
 using Xunit;
 
@@ -80,8 +82,31 @@ namespace M1KPTProgrammer.Tests
             Assert.True(Error.PacketValid());
             Assert.Equal("Device Code Mismatch Error", Error.getErrorText());
 
+            clsRenesasBootPacket ClockModeError = Receive(new byte[] { 0x91, 0x22 });
+            Assert.True(ClockModeError.PacketValid());
+            Assert.Equal("Clock Mode Mismatch Error", ClockModeError.getErrorText());
+
+            clsRenesasBootPacket ProgrammingError = Receive(new byte[] { 0xD0, 0x11 });
+            Assert.True(ProgrammingError.PacketValid());
+            Assert.Equal("Sum Check Error", ProgrammingError.getErrorText());
+
             clsRenesasBootPacket Ack = Receive(new byte[] { 0x06 });
             Assert.Equal(clsRenesasBootPacket.PacketCommandResponses.Ack, Ack.CommandResponse);
+        }
+
+        [Fact]
+        public void NewBitRateSelection_ErrorAnswer_EndsProgrammingWithItsText()
+        {
+            clsRenesasComms Comms = new clsRenesasComms();
+            BindingFlags Private = BindingFlags.Instance | BindingFlags.NonPublic;
+            FieldInfo State = typeof(clsRenesasComms).GetField("CommFunctionState", Private);
+            State.SetValue(Comms, Enum.Parse(State.FieldType, "SendNewBitRateSelection"));
+            typeof(clsRenesasComms).GetField("CommsTimoutTimer", Private).SetValue(Comms, new System.Windows.Forms.Timer());
+            List<string> Events = new List<string>();
+            Comms.ProgrammingEvent += (ProgramEvent, StatusMessage) => Events.Add(ProgramEvent + ": " + StatusMessage);
+
+            TestData.Call(Comms, "ProcessReceivedPacket", Receive(new byte[] { 0xBF, 0x24 }));
+            Assert.Equal(new[] { "ProgrammingError: Bit Rate Selection Not Available" }, Events);
         }
 
         [Fact]

@@ -333,7 +333,7 @@ namespace M1KPTProgrammer
                             SendSingleCommand(clsRenesasBootPacket.PacketCommands.Ack);
                             SetCommsTimeout(CommsTimeoutTime);
                             break;
-                        case clsRenesasBootPacket.PacketCommandResponses.ClockModeSelectionError:
+                        case clsRenesasBootPacket.PacketCommandResponses.NewBitRateSelectionError:
                             SetCommsTimeout(0);
                             CloseSerialPort();
                             SendProgrammingEvent(ProgrammingEvents.ProgrammingError, ReceivedPacket.getErrorText());
