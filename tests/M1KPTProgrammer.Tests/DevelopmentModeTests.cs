@@ -58,6 +58,11 @@ namespace M1KPTProgrammer.Tests
                 Screen.txtVersionMSB.Text = "0";
                 LoadScreen(Screen, TestData.WriteMot(TestData.Region(0x10000, ApplicationVersion, false)));
                 Assert.Equal(new[] { "2", "5", "7" }, new[] { Screen.txtVersionMSB.Text, Screen.txtVersionLSB.Text, Screen.txtVersionBuild.Text });
+                Assert.True(Screen.btnGenerateOutputFiles.Visible);
+
+                // Load Bin File clears the loaded image, and with it the offer to generate from it
+                TestData.Call(Screen, "ClearData");
+                Assert.False(Screen.btnGenerateOutputFiles.Visible);
             }
         }
 
@@ -79,6 +84,11 @@ namespace M1KPTProgrammer.Tests
                 TestData.Call(Screen, "AddChecksum");
                 TestData.Call(Screen, "WriteApplicationBinFile", Folder);
                 TestData.Call(Screen, "WriteBootLoaderBinFile", Folder);
+
+                // a version field that isn't a byte is found before Generate Output Files writes anything
+                Assert.Null(TestData.Call(Screen, "getInvalidVersionTextBox"));
+                Screen.txtHardwareVersionMaximumLSB.Text = "300";
+                Assert.Same(Screen.txtHardwareVersionMaximumLSB, TestData.Call(Screen, "getInvalidVersionTextBox"));
             }
 
             // the code joins folder and file name with "\\"

@@ -554,6 +554,7 @@ namespace M1KPTProgrammer
             txtFileName.Clear();
             txtHeaderText.Clear();
             txtData.Clear();
+            btnGenerateOutputFiles.Visible = false;
         }
 
         private void DisplayM1KeypadMotFileData(clsM1KeypadMotFile M1KeypadMotFile)
@@ -657,12 +658,35 @@ namespace M1KPTProgrammer
 
         private void btnGenerateOutputFile_Click(object sender, EventArgs e)
         {
+            // check the version fields first, so that no file is written with a field that isn't a byte
+            TextBox InvalidVersionTextBox = getInvalidVersionTextBox();
+            if (InvalidVersionTextBox != null)
+            {
+                MessageBox.Show("Version numbers must be from 0 to 255", "Invalid Version Number", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                InvalidVersionTextBox.Focus();
+                return;
+            }
             AddChecksum();
             OutputFile();
             btnGenerateOutputFiles.Visible = false;
             txtFileName.Clear();
             txtHeaderText.Clear();
             txtData.Clear();
+        }
+
+        private TextBox getInvalidVersionTextBox()
+        {
+            byte Value;
+            TextBox[] VersionTextBoxes = { txtVersionMSB, txtVersionLSB, txtVersionBuild,
+                                           txtHardwareVersionMinimumMSB, txtHardwareVersionMinimumLSB, txtHardwareVersionMaximumMSB, txtHardwareVersionMaximumLSB,
+                                           txtBootLoaderVersionMinimumMSB, txtBootLoaderVersionMinimumLSB, txtBootLoaderVersionMinimumBuild,
+                                           txtBootLoaderVersionMaximumMSB, txtBootLoaderVersionMaximumLSB, txtBootLoaderVersionMaximumBuild };
+            foreach (TextBox VersionTextBox in VersionTextBoxes)
+            {
+                if (!byte.TryParse(VersionTextBox.Text, out Value))
+                    return VersionTextBox;
+            }
+            return null;
         }
 
         private void AddChecksum()
