@@ -294,7 +294,7 @@ namespace M1KPTProgrammer
                     return string.Empty;    
 
                 case PacketCommandResponses.CommandError:
-                    return "Command Error 0x" + PacketErrorCode.ToString("X2");
+                    return "Command Error 0x" + ((byte)PacketErrorCode).ToString("X2");
 
                 case PacketCommandResponses.NewBitRateSelectionError:
                     switch (PacketErrorCode)
@@ -437,8 +437,8 @@ namespace M1KPTProgrammer
                 intNumberOfCharacters = PacketData[intCharacterIndex];
 
                 NewDevice = new clsSupportedDevice();
-                NewDevice.DeviceCode = System.Text.Encoding.ASCII.GetString(PacketData, 4, 4);
-                NewDevice.ProductName = System.Text.Encoding.ASCII.GetString(PacketData, 8, intNumberOfCharacters - 4);
+                NewDevice.DeviceCode = System.Text.Encoding.ASCII.GetString(PacketData, intCharacterIndex + 1, 4);
+                NewDevice.ProductName = System.Text.Encoding.ASCII.GetString(PacketData, intCharacterIndex + 5, intNumberOfCharacters - 4);
                 intCharacterIndex += intNumberOfCharacters + 1;
                 listOfSupportedDevices.Add(NewDevice);
             }

@@ -55,6 +55,11 @@ namespace M1KPTProgrammer.Tests
             clsRenesasSupportedDevicePacket Device = Assert.IsType<clsRenesasSupportedDevicePacket>(Packet.getRenesasPacket());
             Assert.Equal("R5F6", Device.ListOfSupportedDevices.Single().DeviceCode);
             Assert.Equal("RX62", Device.ListOfSupportedDevices.Single().ProductName);
+
+            // each further device is read from its own place in the answer
+            byte[] TwoDevices = WithSum(new byte[] { 0x30, 17, 2, 8 }.Concat(Encoding.ASCII.GetBytes("R5F6RX62")).Concat(new byte[] { 6 }).Concat(Encoding.ASCII.GetBytes("R5F7AB")).ToArray());
+            List<clsSupportedDevice> Devices = ((clsRenesasSupportedDevicePacket)Receive(TwoDevices).getRenesasPacket()).ListOfSupportedDevices;
+            Assert.Equal(new[] { "R5F6 RX62", "R5F7 AB" }, Devices.Select(x => x.DeviceCode + " " + x.ProductName));
         }
 
         [Fact]
@@ -89,6 +94,8 @@ namespace M1KPTProgrammer.Tests
             clsRenesasBootPacket ProgrammingError = Receive(new byte[] { 0xD0, 0x11 });
             Assert.True(ProgrammingError.PacketValid());
             Assert.Equal("Sum Check Error", ProgrammingError.getErrorText());
+
+            Assert.Equal("Command Error 0x43", Receive(new byte[] { 0x80, 0x43 }).getErrorText());
 
             clsRenesasBootPacket Ack = Receive(new byte[] { 0x06 });
             Assert.Equal(clsRenesasBootPacket.PacketCommandResponses.Ack, Ack.CommandResponse);
