@@ -46,6 +46,7 @@ namespace M1KPTProgrammer
         {
             if (startAddress >= StartAddress && startAddress <= EndAddress) return true;
             if (this.EndAddress >= StartAddress && this.EndAddress <= EndAddress) return true;
+            if (startAddress <= StartAddress && this.EndAddress >= EndAddress) return true;
 
             return false;
         }

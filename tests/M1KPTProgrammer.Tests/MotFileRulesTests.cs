@@ -71,6 +71,10 @@ namespace M1KPTProgrammer.Tests
 
             Assert.Equal(new uint[] { 0x10000, 0x10100 }, Range.Select(x => x.StartAddress).ToArray());
             Assert.Equal(new byte[] { 3, 4 }, Range[0].Data);
+
+            // a block that covers the whole range is cut at both ends
+            clsDataBlockManager Covering = new clsDataBlockManager(new List<clsDataBlock> { new clsDataBlock(0x10, new byte[] { 1, 2, 3, 4, 5 }) });
+            Assert.Equal(new byte[] { 2, 3, 4 }, Covering.getDataBlocksRange(0x11, 0x13).Single().Data);
         }
     }
 }
