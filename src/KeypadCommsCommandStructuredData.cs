@@ -49,7 +49,7 @@ namespace M1KPTProgrammer
             this.Data[1] = (byte)((ushort)DataType >> 0);
             this.Data[2] = (byte)((ushort)DataItemNumber >> 8);
             this.Data[3] = (byte)((ushort)DataItemNumber >> 0);
-            this.data.CopyTo(this.Data, 4);
+            Array.Copy(this.data, 0, this.Data, 4, Math.Min(this.data.Length, MaximumStringLength));
         }
  
         public KeypadCommsCommandStructuredData(clsKeypadPacket.PacketCommands PacketCommand, byte[] PacketData)

@@ -192,7 +192,7 @@ namespace M1KPTProgrammer
 
         private void NextOperation()
         {
-            if (ProgressEvent != null)
+            if (ProgressEvent != null && iTotalOperations > 0)
                 ProgressEvent((iTotalOperations - commsCommandList.Count) * 100 / iTotalOperations);
 
             if (commsCommandList.Count > 0)
@@ -207,6 +207,8 @@ namespace M1KPTProgrammer
         private void OperationSuccessful()
         {
             CommsTimeoutTimer.Stop();
+            if (commsCommandList == null) // an answer after a timeout or a failed send
+                return;
             commsCommandList.RemoveAt(0);
             NextOperation();
         }
@@ -314,6 +316,7 @@ namespace M1KPTProgrammer
             {
                 MessageBox.Show(ex.Message, "Comm Port Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 commsCommandList = null;
+                SendCommsEvent(KeypadCommsEvents.ProgrammingError, ex.Message);
             }
         }
 

@@ -80,9 +80,12 @@ namespace M1KPTProgrammer
 
                 if (Char.IsDigit(space1[0]) && Char.IsDigit(space2[0]))
                 {
-                    int thisNumericChunk = Int32.Parse(str1);
-                    int thatNumericChunk = Int32.Parse(str2);
-                    result = thisNumericChunk.CompareTo(thatNumericChunk);
+                    // compare by the count of digits, then digit by digit, so that a run of any length fits
+                    string thisNumericChunk = str1.TrimEnd('\0').TrimStart('0');
+                    string thatNumericChunk = str2.TrimEnd('\0').TrimStart('0');
+                    result = thisNumericChunk.Length.CompareTo(thatNumericChunk.Length);
+                    if (result == 0)
+                        result = string.CompareOrdinal(thisNumericChunk, thatNumericChunk);
                 }
                 else
                 {

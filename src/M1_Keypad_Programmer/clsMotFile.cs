@@ -32,21 +32,22 @@ namespace M1KPTProgrammer
         public void readMotFile(string MotFileName)
         {
             fileName = MotFileName;
-            // create reader & open file
-            StreamReader tr = File.OpenText(MotFileName);
-
-            // read a line of text
-            string line = tr.ReadLine();
-            // continue to read until you reach end of file
-            while (line != null)
+            // create reader & open file, closed by the using even when a line can't be read
+            using (StreamReader tr = File.OpenText(MotFileName))
             {
-                //write the line to MOT
-                ProcessMotLine(line);
-                //Read the next line
-                line = tr.ReadLine();
+                // read a line of text
+                string line = tr.ReadLine();
+                // continue to read until you reach end of file
+                while (line != null)
+                {
+                    //write the line to MOT
+                    ProcessMotLine(line);
+                    //Read the next line
+                    line = tr.ReadLine();
+                }
+                //close the file
+                tr.Close();
             }
-            //close the file
-            tr.Close();
         }
 
         private bool ProcessMotLine(string MotLine)

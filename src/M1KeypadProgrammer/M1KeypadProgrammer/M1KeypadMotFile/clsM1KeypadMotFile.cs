@@ -109,30 +109,32 @@ namespace M1KPTProgrammer
 
         public void LoadFile()
         {
-            OpenFileDialog DialogFile = new OpenFileDialog();
-            string DefaultDirectory;
-
-            // set the default directory display
-            if (File.Exists(M1KPTProgrammer.Properties.Settings.Default.SoftwareFileName))
-                DefaultDirectory = Path.GetDirectoryName(M1KPTProgrammer.Properties.Settings.Default.SoftwareFileName);
-            else
-                DefaultDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
-            
-            // set the filter to remove non mot files
-            DialogFile.InitialDirectory = DefaultDirectory;
-            DialogFile.Filter = "mot files (*.mot)|*.mot|All files (*.*)|*.*";
-            DialogFile.FilterIndex = 1;
-            DialogFile.RestoreDirectory = true;
-
-            // bring up the dialog, browse for the mot file to load
-            if (DialogFile.ShowDialog() == DialogResult.OK)
+            using (OpenFileDialog DialogFile = new OpenFileDialog())
             {
-                if (File.Exists(DialogFile.FileName))
+                string DefaultDirectory;
+
+                // set the default directory display
+                if (File.Exists(M1KPTProgrammer.Properties.Settings.Default.SoftwareFileName))
+                    DefaultDirectory = Path.GetDirectoryName(M1KPTProgrammer.Properties.Settings.Default.SoftwareFileName);
+                else
+                    DefaultDirectory = Environment.GetFolderPath(Environment.SpecialFolder.Personal);
+            
+                // set the filter to remove non mot files
+                DialogFile.InitialDirectory = DefaultDirectory;
+                DialogFile.Filter = "mot files (*.mot)|*.mot|All files (*.*)|*.*";
+                DialogFile.FilterIndex = 1;
+                DialogFile.RestoreDirectory = true;
+
+                // bring up the dialog, browse for the mot file to load
+                if (DialogFile.ShowDialog() == DialogResult.OK)
                 {
-                    // load the mot file
-                    LoadMotFile(DialogFile.FileName);
-                    M1KPTProgrammer.Properties.Settings.Default.SoftwareFileName = DialogFile.FileName;
-                    M1KPTProgrammer.Properties.Settings.Default.Save();
+                    if (File.Exists(DialogFile.FileName))
+                    {
+                        // load the mot file
+                        LoadMotFile(DialogFile.FileName);
+                        M1KPTProgrammer.Properties.Settings.Default.SoftwareFileName = DialogFile.FileName;
+                        M1KPTProgrammer.Properties.Settings.Default.Save();
+                    }
                 }
             }
         }
