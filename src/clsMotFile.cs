@@ -57,13 +57,13 @@ namespace M1KPTProgrammer
                 if (MotLine.Length < 4) return false;
                 RecordTypes recordType = getRecordType(MotLine);
                 if (recordType == RecordTypes.Unknown) return false;
-                int j;
-                if (!int.TryParse(MotLine.Substring(2, 2), NumberStyles.AllowHexSpecifier, System.Threading.Thread.CurrentThread.CurrentCulture, out j)) return false;
-                if (MotLine.Length < (j * 2) + 4) return false;
+                int byteCount;
+                if (!int.TryParse(MotLine.Substring(2, 2), NumberStyles.AllowHexSpecifier, System.Threading.Thread.CurrentThread.CurrentCulture, out byteCount)) return false;
+                if (MotLine.Length < (byteCount * 2) + 4) return false;
 
-                byte[] dataBytes = new byte[j];
-                int sum = j;
-                for (int i = 0; i < j; i++)
+                byte[] dataBytes = new byte[byteCount];
+                int sum = byteCount;
+                for (int i = 0; i < byteCount; i++)
                 {
                     dataBytes[i] = byte.Parse(MotLine.Substring((i * 2) + 4, 2), NumberStyles.AllowHexSpecifier);
                     sum += dataBytes[i];
@@ -73,8 +73,8 @@ namespace M1KPTProgrammer
                 switch (recordType)
                 {
                     case RecordTypes.S0Header:
-                        if (j > 3)
-                            headerText = Encoding.ASCII.GetString(dataBytes, 2, j - 3);
+                        if (byteCount > 3)
+                            headerText = Encoding.ASCII.GetString(dataBytes, 2, byteCount - 3);
                         break;
                     case RecordTypes.S1Data16BitAddress:
                         lineData = new clsLineData(2, dataBytes);
@@ -107,7 +107,7 @@ namespace M1KPTProgrammer
                 default: return RecordTypes.Unknown;
             }
         }
-        private uint getBigIndianValue32(byte[] DataArray, int MSBAddressIndex)
+        private uint getBigEndianValue32(byte[] DataArray, int MSBAddressIndex)
         {
             return (uint)(DataArray[MSBAddressIndex] * 0x1000000 + DataArray[MSBAddressIndex + 1] * 0x10000 + DataArray[MSBAddressIndex + 2] * 0x100 + DataArray[MSBAddressIndex + 3]);
         }

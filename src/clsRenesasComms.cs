@@ -543,10 +543,10 @@ namespace M1KPTProgrammer
 
         private void SendPacketCommand(clsRenesasBootPacket.PacketCommands Command, byte[] Data)
         {
-            clsRenesasBootPacket RenesasMultiplicationRatioPacket =
+            clsRenesasBootPacket CommandPacket =
                 new clsRenesasBootPacket(Command, Data);
             ExpectedResponseType = ResponseTypes.RenesasPacket;
-            SendPacket(RenesasMultiplicationRatioPacket);
+            SendPacket(CommandPacket);
 
         }
 

@@ -264,7 +264,7 @@ namespace M1KPTProgrammer
             this.Controls.Add(this.btnStart);
             this.Name = "ucFactoryProgram";
             this.Size = new System.Drawing.Size(800, 640);
-            this.Load += new System.EventHandler(this.ucDevelopmentMode_Load);
+            this.Load += new System.EventHandler(this.ucFactoryProgram_Load);
             this.ResumeLayout(false);
             this.PerformLayout();
 

@@ -44,7 +44,7 @@ namespace M1KPTProgrammer
             InitializeComponent();
         }
 
-        private void ucDevelopmentMode_Load(object sender, EventArgs e)
+        private void ucFactoryProgram_Load(object sender, EventArgs e)
         {
             PortController = new clsPortController();
             progressBar1.Minimum = 0;
