@@ -31,10 +31,10 @@ namespace M1KPTProgrammer
             this.structuredDataItemNumber = DataItemNumber;
             this.data = Data;
             this.Data = new byte[Data.Length + 4];
-            this.Data[0] = (byte)((ushort)DataType >> 8);
-            this.Data[1] = (byte)((ushort)DataType >> 0);
-            this.Data[2] = (byte)((ushort)DataItemNumber >> 8);
-            this.Data[3] = (byte)((ushort)DataItemNumber >> 0);
+            this.Data[0] = (byte)(DataType >> 8);
+            this.Data[1] = (byte)(DataType >> 0);
+            this.Data[2] = (byte)(DataItemNumber >> 8);
+            this.Data[3] = (byte)(DataItemNumber >> 0);
             Data.CopyTo(this.Data, 4);
         }
 
@@ -45,10 +45,10 @@ namespace M1KPTProgrammer
             this.structuredDataItemNumber = DataItemNumber;
             this.data = Encoding.ASCII.GetBytes(Data);
             this.Data = new byte[MaximumStringLength + 4];
-            this.Data[0] = (byte)((ushort)DataType >> 8);
-            this.Data[1] = (byte)((ushort)DataType >> 0);
-            this.Data[2] = (byte)((ushort)DataItemNumber >> 8);
-            this.Data[3] = (byte)((ushort)DataItemNumber >> 0);
+            this.Data[0] = (byte)(DataType >> 8);
+            this.Data[1] = (byte)(DataType >> 0);
+            this.Data[2] = (byte)(DataItemNumber >> 8);
+            this.Data[3] = (byte)(DataItemNumber >> 0);
             Array.Copy(this.data, 0, this.Data, 4, Math.Min(this.data.Length, MaximumStringLength));
         }
  
@@ -67,10 +67,10 @@ namespace M1KPTProgrammer
             this.structuredDataItemNumber = DataItemNumber;
             this.data = Data;
             this.Data = new byte[4];
-            this.Data[0] = (byte)((UInt16)DataType >> 8);
-            this.Data[1] = (byte)((UInt16)DataType >> 0);
-            this.Data[2] = (byte)((UInt16)DataItemNumber >> 8);
-            this.Data[3] = (byte)((UInt16)DataItemNumber >> 0);
+            this.Data[0] = (byte)(DataType >> 8);
+            this.Data[1] = (byte)(DataType >> 0);
+            this.Data[2] = (byte)(DataItemNumber >> 8);
+            this.Data[3] = (byte)(DataItemNumber >> 0);
         }
         #endregion
         #region Local Methods

@@ -9,7 +9,7 @@ namespace M1KPTProgrammer
 
         public int Version
         {            
-            get { return (int)versionMSB * 256 + (int)versionLSB; }
+            get { return versionMSB * 256 + versionLSB; }
             set 
             {
                 this.versionMSB = (byte)(value >> 8);

@@ -115,8 +115,8 @@ namespace M1KPTProgrammer
             try
             {
                 SerialPort1.PortName = SerialPortName;
-                SerialPort1.BaudRate = (int)19200;
-                SerialPort1.DataBits = (int)8;    // DataBits	8
+                SerialPort1.BaudRate = 19200;
+                SerialPort1.DataBits = 8;    // DataBits	8
                 SerialPort1.Parity = Parity.None; // Parity	None
                 SerialPort1.StopBits = StopBits.One;// StopBits	1
                 SerialPort1.ReadBufferSize = 4096;

@@ -410,7 +410,7 @@ namespace M1KPTProgrammer
                             // send the next packet
                             DataBlockIndex++;
                             if (ProgressEvent != null)
-                                ProgressEvent((int)(100 * (DataBlockIndex) / (programData.Count)));
+                                ProgressEvent(100 * DataBlockIndex / programData.Count);
                             if (programData.Count == DataBlockIndex)
                             {
                                 CommFunctionState = CommFunctionStates.SendProgrammingEnd;
@@ -487,7 +487,7 @@ namespace M1KPTProgrammer
                 CommFunctionState = CommFunctionStates.SendClockModeSelection;
                 SendProgrammingEvent(ProgrammingEvents.StatusMessage, "Send Clock Mode Selection");
                 byte[] DataBytes = new byte[] { 0 };
-                SendPacketCommand((clsRenesasBootPacket.PacketCommands)clsRenesasBootPacket.PacketCommands.ClockModeSelection,
+                SendPacketCommand(clsRenesasBootPacket.PacketCommands.ClockModeSelection,
                     DataBytes);
                 SetCommsTimeout(CommsTimeoutTime);
             }

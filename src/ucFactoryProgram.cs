@@ -344,7 +344,7 @@ namespace M1KPTProgrammer
             data[12] = (byte)myDateTime.Second;
             data[13] = (byte)((myDateTime.Millisecond) >> 8);
             data[14] = (byte)myDateTime.Millisecond;
-            return new clsDataBlock((uint)0xF00000, data);
+            return new clsDataBlock(0xF00000, data);
         }
 
         private void btnAddChecksum_Click(object sender, EventArgs e)
