@@ -133,15 +133,15 @@ namespace M1KPTProgrammer
             if (Command == PacketCommands.Programming128Byte)
             {
                 packetData = new byte[PacketProgrammingOverheadsSize + PacketData.Length];
-                packetData[0] = (byte)Command;
-                Array.Copy(PacketData, 0, packetData, 1, PacketData.Length);
+                packetData[(int)PacketPositions.Command] = (byte)Command;
+                Array.Copy(PacketData, 0, packetData, (int)PacketPositions.ProgrammingDataStart, PacketData.Length);
             }
             else
             {
                 packetData = new byte[PacketOverheadsSize + PacketData.Length];
-                packetData[0] = (byte)Command;
-                packetData[1] = (byte)PacketData.Length;
-                Array.Copy(PacketData, 0, packetData, 2, PacketData.Length);
+                packetData[(int)PacketPositions.Command] = (byte)Command;
+                packetData[(int)PacketPositions.Size] = (byte)PacketData.Length;
+                Array.Copy(PacketData, 0, packetData, (int)PacketPositions.DataStart, PacketData.Length);
             }
 
             //calculate check sum
@@ -185,13 +185,13 @@ namespace M1KPTProgrammer
 
             if(checkErrorResponse())
             {
-                if (ReceivedData.Count < 2)
+                if (ReceivedData.Count < ErrorResponseSize)
                     return false;
 
                 blnPacketComplete = true;
                 blnNoChecksumResponse = true;
                 intPacketSize = (int)PacketPositions.Size + 1;
-                packetData = ReceivedData.Take(2).ToArray();
+                packetData = ReceivedData.Take(ErrorResponseSize).ToArray();
                 return true;
             }
             

@@ -122,7 +122,7 @@ namespace M1KPTProgrammer
             get 
             {
                 byte[] Data = new byte[packetData.Length - 10];
-                Array.Copy(packetData, 8, Data, 0, Data.Length);
+                Array.Copy(packetData, (int)PacketPositionType3.DataStart, Data, 0, Data.Length);
                 return Data;
             }
         }

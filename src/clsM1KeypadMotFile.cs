@@ -156,29 +156,29 @@ namespace M1KPTProgrammer
             DataBlockManager = new clsDataBlockManager(dataBlocks);
 
             // get the Bootloader presence, there should be an S3 record at 0x00000000
-            bootLoaderPresent = DataBlockManager.getBigEndianUInt32(0, out bootLoaderStartAddress);
+            bootLoaderPresent = DataBlockManager.getBigEndianUInt32((uint)M1KeypadAddresses.BootLoaderStart, out bootLoaderStartAddress);
 
             if (bootLoaderPresent)  // do the analysis for the bootloader
             {
                 // get the bootloader checksum
-                bootLoaderChecksum = DataBlockManager.getChecksum(0, 0xFFFF, 0xFF);
+                bootLoaderChecksum = DataBlockManager.getChecksum((uint)M1KeypadAddresses.BootLoaderStart, (uint)M1KeypadAddresses.BootLoaderEnd, 0xFF);
                 // validate the bootloader checksum, 4 bytes across from 1020
-                bootLoaderChecksumValid = ChecksumValid(bootLoaderChecksum, DataBlockManager.getDataBytes(1020, 4));
-                bootLoaderChecksumDeveloperMode = ChecksumDevelopmentMode(DataBlockManager.getDataBytes(1020, 4));
-                bootLoaderVersion = new clsM1SoftwareVersion(DataBlockManager.getDataBytes(994, 4), 0, true);
+                bootLoaderChecksumValid = ChecksumValid(bootLoaderChecksum, DataBlockManager.getDataBytes((uint)M1KeypadAddresses.BootLoaderChecksum, 4));
+                bootLoaderChecksumDeveloperMode = ChecksumDevelopmentMode(DataBlockManager.getDataBytes((uint)M1KeypadAddresses.BootLoaderChecksum, 4));
+                bootLoaderVersion = new clsM1SoftwareVersion(DataBlockManager.getDataBytes((uint)M1KeypadAddresses.BootLoaderVersion, 4), 0, true);
             }
 
             // read the application start address
-            applicationPresent = DataBlockManager.getBigEndianUInt32(0x10000, out applicationStartAddress);
+            applicationPresent = DataBlockManager.getBigEndianUInt32((uint)M1KeypadAddresses.ApplicationStart, out applicationStartAddress);
             
             if (applicationPresent)  // if the application isn't there then this is a waste of time
             {
                 // get the application checksum
-                applicationChecksum = DataBlockManager.getChecksum(0x10000, 0x07FFFF, 0xFF);
+                applicationChecksum = DataBlockManager.getChecksum((uint)M1KeypadAddresses.ApplicationStart, (uint)M1KeypadAddresses.ApplicationEnd, 0xFF);
                 // validate the application checksum, 4 bytes across from 66556
-                applicationChecksumValid = ChecksumValid(applicationChecksum, DataBlockManager.getDataBytes(66556, 4));
-                applicationChecksumDeveloperMode = ChecksumDevelopmentMode(DataBlockManager.getDataBytes(66556, 4));
-                applicationVersion = new clsM1SoftwareVersion(DataBlockManager.getDataBytes(66530, 4), 0, true);
+                applicationChecksumValid = ChecksumValid(applicationChecksum, DataBlockManager.getDataBytes((uint)M1KeypadAddresses.ApplicationChecksum, 4));
+                applicationChecksumDeveloperMode = ChecksumDevelopmentMode(DataBlockManager.getDataBytes((uint)M1KeypadAddresses.ApplicationChecksum, 4));
+                applicationVersion = new clsM1SoftwareVersion(DataBlockManager.getDataBytes((uint)M1KeypadAddresses.ApplicationVersion, 4), 0, true);
             }
         }
     

@@ -699,7 +699,7 @@ namespace M1KPTProgrammer
                 Data[1] = (byte)(m1KeypadMotFile.BootLoaderChecksum & 0xFF);
                 Data[2] = (byte)~Data[0];
                 Data[3] = (byte)~Data[1];
-                m1KeypadMotFile.ChangeValues(0x3FC, Data);
+                m1KeypadMotFile.ChangeValues((uint)M1KeypadAddresses.BootLoaderChecksum, Data);
             }
             if (m1KeypadMotFile.ApplicationPresent && m1KeypadMotFile.ApplicationChecksumDeveloperMode)
             {
@@ -707,7 +707,7 @@ namespace M1KPTProgrammer
                 Data[1] = (byte)(m1KeypadMotFile.ApplicationChecksum & 0xFF);
                 Data[2] = (byte)~Data[0];
                 Data[3] = (byte)~Data[1];
-                m1KeypadMotFile.ChangeValues(0x103FC, Data);
+                m1KeypadMotFile.ChangeValues((uint)M1KeypadAddresses.ApplicationChecksum, Data);
             }
         }
 
@@ -736,7 +736,7 @@ namespace M1KPTProgrammer
             string sOutput;
             if (m1KeypadMotFile.ApplicationPresent && m1KeypadMotFile.BootLoaderPresent)
             {
-                sOutput = m1KeypadMotFile.getMotOutput(0x000000, 0x07FFFF, "M1KPT PW V" + txtApplicationVersion.Text, m1KeypadMotFile.ApplicationStartAddress);
+                sOutput = m1KeypadMotFile.getMotOutput((uint)M1KeypadAddresses.BootLoaderStart, (uint)M1KeypadAddresses.ApplicationEnd, "M1KPT PW V" + txtApplicationVersion.Text, m1KeypadMotFile.ApplicationStartAddress);
                 tw = new StreamWriter(sPath + "\\M1KPT PW V" + txtApplicationVersion.Text + ".mot");
                 tw.WriteLine(sOutput);
                 tw.Close();
@@ -745,7 +745,7 @@ namespace M1KPTProgrammer
             }
             if (m1KeypadMotFile.ApplicationPresent)
             {
-                sOutput = m1KeypadMotFile.getMotOutput(0x010000, 0x07FFFF, "M1KPT FW V" + txtApplicationVersion.Text, m1KeypadMotFile.ApplicationStartAddress);
+                sOutput = m1KeypadMotFile.getMotOutput((uint)M1KeypadAddresses.ApplicationStart, (uint)M1KeypadAddresses.ApplicationEnd, "M1KPT FW V" + txtApplicationVersion.Text, m1KeypadMotFile.ApplicationStartAddress);
                 tw = new StreamWriter(sPath + "\\M1KPT FW V" + txtApplicationVersion.Text + ".mot");
                 tw.WriteLine(sOutput);
                 tw.Close();
@@ -754,7 +754,7 @@ namespace M1KPTProgrammer
             }
             if (m1KeypadMotFile.BootLoaderPresent)
             {
-                sOutput = m1KeypadMotFile.getMotOutput(0x000000, 0x00FFFF, "M1KPT BL V" + txtBootLoaderVersion.Text, m1KeypadMotFile.BootLoaderStartAddress);
+                sOutput = m1KeypadMotFile.getMotOutput((uint)M1KeypadAddresses.BootLoaderStart, (uint)M1KeypadAddresses.BootLoaderEnd, "M1KPT BL V" + txtBootLoaderVersion.Text, m1KeypadMotFile.BootLoaderStartAddress);
                 tw = new StreamWriter(sPath + "\\M1KPT BL V" + txtBootLoaderVersion.Text + ".mot");
                 tw.WriteLine(sOutput);
                 tw.Close();
@@ -776,7 +776,7 @@ namespace M1KPTProgrammer
             M1BinFile.BootLoaderVersionMaximum = new clsM1SoftwareVersion(System.Convert.ToByte(txtBootLoaderVersionMaximumMSB.Text), System.Convert.ToByte(txtBootLoaderVersionMaximumLSB.Text),
                                                                           System.Convert.ToByte(txtBootLoaderVersionMaximumBuild.Text));
             clsDataBlockManager DataBlockManager = new clsDataBlockManager(m1KeypadMotFile.MotLineDataBlocks);
-            M1BinFile.DataBlocks = DataBlockManager.getDataBlocksRange(0x010000, 0x07FFFF);
+            M1BinFile.DataBlocks = DataBlockManager.getDataBlocksRange((uint)M1KeypadAddresses.ApplicationStart, (uint)M1KeypadAddresses.ApplicationEnd);
             M1BinFile.WriteBinFile(FilePath+"\\M1KPT_" + M1BinFile.SoftwareVersion.getVersionText() + ".bin");
         }
 
@@ -793,7 +793,7 @@ namespace M1KPTProgrammer
             M1BinFile.BootLoaderVersionMaximum = new clsM1SoftwareVersion(System.Convert.ToByte(txtBootLoaderVersionMaximumMSB.Text), System.Convert.ToByte(txtBootLoaderVersionMaximumLSB.Text),
                                                                           System.Convert.ToByte(txtBootLoaderVersionMaximumBuild.Text));
             clsDataBlockManager DataBlockManager = new clsDataBlockManager(m1KeypadMotFile.MotLineDataBlocks);
-            M1BinFile.DataBlocks = DataBlockManager.getDataBlocksRange(0x000000, 0x00FFFF);
+            M1BinFile.DataBlocks = DataBlockManager.getDataBlocksRange((uint)M1KeypadAddresses.BootLoaderStart, (uint)M1KeypadAddresses.BootLoaderEnd);
             M1BinFile.WriteBinFile(FilePath+"\\BOOT_M1KPT_" + M1BinFile.SoftwareVersion.getVersionText() + ".bin");
         }
 

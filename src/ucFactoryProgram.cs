@@ -152,24 +152,24 @@ namespace M1KPTProgrammer
             clsDataBlockManager oDataManager = new clsDataBlockManager(lstDataBlocks);
 
             //Boot Loader Address and checksum
-            checksumdata = oDataManager.getDataBytes(0x0000,4); //Gets the first four bytes of the boot loader
+            checksumdata = oDataManager.getDataBytes((uint)M1KeypadAddresses.BootLoaderStart, 4); //Gets the first four bytes of the boot loader
             if (checksumdata != null)
             {
                 BootLoaderPresent = true;
                 BootLoaderStartAddress = (uint)checksumdata[0] * 16777216 + (uint)checksumdata[1] * 65536 + (uint)checksumdata[2] * 256 + (uint)checksumdata[3];
-                BootLoaderChecksum = oDataManager.getChecksum(0x0000, 0xFFFF, 255); //calculates the boot loader checksum
+                BootLoaderChecksum = oDataManager.getChecksum((uint)M1KeypadAddresses.BootLoaderStart, (uint)M1KeypadAddresses.BootLoaderEnd, 255); //calculates the boot loader checksum
 
             }
             else
                 BootLoaderPresent = false;
 
             //Application Start address and checksum
-            checksumdata = oDataManager.getDataBytes(0x10000, 4); //Gets the first 4 bytes of the application which is the start address 
+            checksumdata = oDataManager.getDataBytes((uint)M1KeypadAddresses.ApplicationStart, 4); //Gets the first 4 bytes of the application which is the start address 
             if (checksumdata != null)
             {
                 ApplicationPresent = true;
                 ApplicationStartAddress = ((uint)checksumdata[0] * 16777216) + ((uint)checksumdata[1] * 65536) + ((uint)checksumdata[2] * 256) + (uint)checksumdata[3];
-                ApplicationChecksum = oDataManager.getChecksum(0x10000, 0x7FFFF, 255);
+                ApplicationChecksum = oDataManager.getChecksum((uint)M1KeypadAddresses.ApplicationStart, (uint)M1KeypadAddresses.ApplicationEnd, 255);
             }
             else
                 ApplicationPresent = false;
