@@ -45,8 +45,6 @@ namespace M1KPTProgrammer
                     //Read the next line
                     line = tr.ReadLine();
                 }
-                //close the file
-                tr.Close();
             }
         }
 
